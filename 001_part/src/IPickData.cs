@@ -86,15 +86,15 @@ namespace Sonic.PickHttp
             {
                 byte[] postData = Encoding.ASCII.GetBytes(PostData);
                 HttpWebRequest httpwr = (HttpWebRequest)WebRequest.Create(new Uri(url));
+                if (Headers != null)
+                {
+                    httpwr.Headers = Headers;
+                }
                 httpwr.Method = "POST";
                 httpwr.KeepAlive = false;
                 httpwr.ContentType = "application/x-www-form-urlencoded";
                 httpwr.ContentLength = postData.Length;
                 httpwr.UserAgent = UserAgent;
-                if (Headers != null)
-                {
-                    httpwr.Headers = Headers;
-                }
                 httpwr.Accept = Accept;
                 httpwr.CookieContainer = CookieContainer;
                 using (Stream requestStream = httpwr.GetRequestStream())
@@ -166,6 +166,11 @@ namespace Sonic.PickHttp
             try
             {
                 HttpWebRequest myReq = (HttpWebRequest)WebRequest.Create(new Uri(url));
+                if (Headers != null)
+                {
+                    myReq.Headers = Headers;
+                }
+                myReq.Accept = Accept;
                 myReq.UserAgent = UserAgent;
                 myReq.CookieContainer = CookieContainer;
                 myReq.Method = "GET";
