@@ -86,6 +86,15 @@ namespace Backend.Tests
             Assert.True(helper.DataIsExist("Item", "ID", 1));
             Assert.True(helper.DelData("Item", "ID", 1));
             Assert.False(helper.DataIsExist("Item", "ID", 1));
+
+            //空值存为NULL并读回，主键不写入SET
+            item.Name = null;
+            Assert.Equal(DBNull.Value, helper.ModelToDbParameters(item)[1].Value);
+            Assert.True(helper.AddDataToTable(item));
+            Assert.Null(helper.GetModelByID<Item>(1).Name);
+            string fields;
+            helper.ModelToSql(item, "ID", out fields);
+            Assert.Equal("`Name`=@Name,`Made`=@Made", fields);
         }
 
         [Fact]

@@ -394,7 +394,7 @@ namespace Sonic.DbHelper
                     //将数据通过反射装入对象
                     foreach (System.Reflection.PropertyInfo column in m)
                     {
-                        column.SetValue(t, datareader[column.Name], null);
+                        column.SetValue(t, datareader[column.Name] == DBNull.Value ? null : datareader[column.Name], null);
                     }
                 }
             }
@@ -438,7 +438,7 @@ namespace Sonic.DbHelper
                 }
                 else
                 {
-                    Param[i++] = db.CreateParameter("@" + column.Name, column.GetValue(model, null));
+                    Param[i++] = db.CreateParameter("@" + column.Name, column.GetValue(model, null) ?? DBNull.Value);
                 }
             }
 
@@ -547,7 +547,7 @@ namespace Sonic.DbHelper
 
             foreach (PropertyInfo property in properties)
             {
-                if (property.Name.ToLower() != identifying)
+                if (property.Name.ToLower() != identifying.ToLower())
                 {
                     sbName.AppendFormat("{1}{0}{2}=@{0},", property.Name, ls, rs);
                 }
