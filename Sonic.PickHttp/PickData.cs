@@ -27,29 +27,29 @@ namespace Sonic.PickHttp
         /// <summary>
         /// System.Net.CookieContainer 设置用于存储 cookie 的请求。
         /// </summary>
-        private CookieContainer CookieS;
+        private CookieContainer CookieValue;
 
         /// <summary>
         /// 获取或设置与此请求关联的 System.Net.CookieContainer。
         /// </summary>
         public CookieContainer CookieContainer
         {
-            get { return CookieS; }
-            set { CookieS = value; }
+            get { return CookieValue; }
+            set { CookieValue = value; }
         }
 
         /// <summary>
         /// 超时时间
         /// </summary>
-        private int TimeOutTemp;
+        private int TimeOutValue;
 
         /// <summary>
         /// 获取或设置挂起的超时间隔
         /// </summary>
         public int TimeOut
         {
-            get { return TimeOutTemp; }
-            set { TimeOutTemp = value; }
+            get { return TimeOutValue; }
+            set { TimeOutValue = value; }
         }
 
         /// <summary>
@@ -101,20 +101,18 @@ namespace Sonic.PickHttp
                 {
                     requestStream.Write(postData, 0, postData.Length);
                 }
-                string v = string.Empty;
-                using (HttpWebResponse durl = (HttpWebResponse)httpwr.GetResponse())
+                string content = string.Empty;
+                using (HttpWebResponse response = (HttpWebResponse)httpwr.GetResponse())
                 {
-                    StreamReader streamReader = new StreamReader(durl.GetResponseStream(), Code);//解决中文乱码
-                    v = streamReader.ReadToEnd();
+                    StreamReader streamReader = new StreamReader(response.GetResponseStream(), Code);//解决中文乱码
+                    content = streamReader.ReadToEnd();
                     streamReader.Close();
                 }
-                string returnCode = v;
-                if (string.IsNullOrEmpty(returnCode))
+                if (string.IsNullOrEmpty(content))
                 {
-                    returnCode = "Error";
+                    content = "Error";
                 }
-                httpwr = null;
-                return returnCode;
+                return content;
             }
             catch (Exception ex)
             {
@@ -175,14 +173,14 @@ namespace Sonic.PickHttp
                 myReq.CookieContainer = CookieContainer;
                 myReq.Method = "GET";
                 myReq.AllowAutoRedirect = false;
-                string v = "";
+                string content = "";
                 using (HttpWebResponse HttpWResp = (HttpWebResponse)myReq.GetResponse())
                 {
                     StreamReader SReader = new StreamReader(HttpWResp.GetResponseStream(), Code ?? System.Text.Encoding.Default);
-                    v = SReader.ReadToEnd();
+                    content = SReader.ReadToEnd();
                     SReader.Close();
                 }
-                return v;
+                return content;
             }
             catch (Exception ex)
             {
