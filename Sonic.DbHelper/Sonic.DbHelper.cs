@@ -19,9 +19,9 @@ namespace Sonic.DbHelper
         DbBase db = null;
 
         //前缀
-        private String ls = null;
+        private String leftQuote = null;
         //后缀
-        private String rs = null;
+        private String rightQuote = null;
 
         /// <summary>
         /// 打开连接
@@ -42,23 +42,23 @@ namespace Sonic.DbHelper
         /// <summary>
         /// 构造
         /// </summary>
-        /// <param name="connSting">连接字符串</param>
+        /// <param name="connString">连接字符串</param>
         /// <param name="Provider">提供类</param>
-        public DbHelper(String connSting, String Provider)
+        public DbHelper(String connString, String Provider)
         {
             db = new DbBase(Provider);
-            conn = db.CreateConnection(connSting);
+            conn = db.CreateConnection(connString);
 
             Provider = Provider.ToLower();
 
             if (Provider.IndexOf("sqlite") > -1 || Provider.IndexOf("mysql") > -1 || Provider.IndexOf("oracle") > -1)
             {
-                ls = rs = "`";
+                leftQuote = rightQuote = "`";
             }
             else
             {
-                ls = "[";
-                rs = "]";
+                leftQuote = "[";
+                rightQuote = "]";
             }
         }
 
@@ -318,11 +318,11 @@ namespace Sonic.DbHelper
 
                 Open();
 
-                IDbTransaction param = conn.BeginTransaction();
+                IDbTransaction transaction = conn.BeginTransaction();
 
                 foreach (IDbCommand item in cmds)
                 {
-                    item.Transaction = param;
+                    item.Transaction = transaction;
 
                 }
                 try
@@ -338,14 +338,14 @@ namespace Sonic.DbHelper
                         item.ExecuteNonQuery();
                     }
                     //提交
-                    param.Commit();
+                    transaction.Commit();
                     Result = true;
 
                 }
                 catch
                 {
 
-                    param.Rollback();
+                    transaction.Rollback();
 
                     Result = false;
 
@@ -385,14 +385,14 @@ namespace Sonic.DbHelper
             Type modelType = typeof(T);
 
             //获取Model类型中所有的字段
-            System.Reflection.PropertyInfo[] m = modelType.GetProperties();
+            System.Reflection.PropertyInfo[] properties = modelType.GetProperties();
 
             try
             {
                 if (datareader.Read())
                 {
                     //将数据通过反射装入对象
-                    foreach (System.Reflection.PropertyInfo column in m)
+                    foreach (System.Reflection.PropertyInfo column in properties)
                     {
                         column.SetValue(t, datareader[column.Name] == DBNull.Value ? null : datareader[column.Name], null);
                     }
@@ -422,15 +422,15 @@ namespace Sonic.DbHelper
             Type modelType = typeof(T);
 
             //获取Model类型中所有的字段
-            System.Reflection.PropertyInfo[] m = modelType.GetProperties();
+            System.Reflection.PropertyInfo[] properties = modelType.GetProperties();
 
-            IDbDataParameter[] Param = new IDbDataParameter[m.Length];
+            IDbDataParameter[] Param = new IDbDataParameter[properties.Length];
 
             int i = 0;
 
-            foreach (System.Reflection.PropertyInfo column in m)
+            foreach (System.Reflection.PropertyInfo column in properties)
             {
-                if (ls == "`" && column.PropertyType == typeof(DateTime))
+                if (leftQuote == "`" && column.PropertyType == typeof(DateTime))
                 {
                     //将DateTime类型转成SQLite适用的字符串格式
                     DateTime datetimevalue = (DateTime)column.GetValue(model, null);
@@ -490,7 +490,7 @@ namespace Sonic.DbHelper
 
             string SQL = "insert into {3}{0}{4} ({1}) values({2})";
 
-            SQL = string.Format(SQL, TableName, FieldName, ParName, ls, rs);
+            SQL = string.Format(SQL, TableName, FieldName, ParName, leftQuote, rightQuote);
 
             return ExecuteNonQuery(SQL, pars) > 0;
         }
@@ -519,7 +519,7 @@ namespace Sonic.DbHelper
 
             string SQL = "update {3}{0}{4} set {1} where {2}=@{2}";
 
-            SQL = string.Format(SQL, TableName, FieldName, identifying, ls, rs);
+            SQL = string.Format(SQL, TableName, FieldName, identifying, leftQuote, rightQuote);
 
             return ExecuteNonQuery(SQL, pars) > 0;
         }
@@ -549,7 +549,7 @@ namespace Sonic.DbHelper
             {
                 if (property.Name.ToLower() != identifying.ToLower())
                 {
-                    sbName.AppendFormat("{1}{0}{2}=@{0},", property.Name, ls, rs);
+                    sbName.AppendFormat("{1}{0}{2}=@{0},", property.Name, leftQuote, rightQuote);
                 }
             }
 
@@ -575,7 +575,7 @@ namespace Sonic.DbHelper
 
             foreach (PropertyInfo property in properties)
             {
-                if (ls == "`" && property.PropertyType == typeof(DateTime))
+                if (leftQuote == "`" && property.PropertyType == typeof(DateTime))
                 {
                     sbValue.AppendFormat("datetime(@{0}),", property.Name);
                 }
@@ -584,7 +584,7 @@ namespace Sonic.DbHelper
                     sbValue.AppendFormat("@{0},", property.Name);
                 }
 
-                sbName.AppendFormat("{1}{0}{2},", property.Name, ls, rs);
+                sbName.AppendFormat("{1}{0}{2},", property.Name, leftQuote, rightQuote);
 
             }
 
@@ -604,7 +604,7 @@ namespace Sonic.DbHelper
         {
             string SQL = "delete from {3}{0}{4} where {3}{1}{4}=@FieldValue";
 
-            SQL = string.Format(SQL, TableName, FieldName, FieldValue, ls, rs);
+            SQL = string.Format(SQL, TableName, FieldName, FieldValue, leftQuote, rightQuote);
 
             IDbDataParameter[] pars = { db.CreateParameter("@FieldValue", Convert.ToString(FieldValue)) };
 
@@ -622,7 +622,7 @@ namespace Sonic.DbHelper
         {
             string SQL = "select count(*) from {3}{0}{4} where {3}{1}{4}=@FieldValue";
 
-            SQL = string.Format(SQL, TableName, FieldName, FieldValue, ls, rs);
+            SQL = string.Format(SQL, TableName, FieldName, FieldValue, leftQuote, rightQuote);
 
             IDbDataParameter[] pars = { db.CreateParameter("@FieldValue", Convert.ToString(FieldValue)) };
 
@@ -668,7 +668,7 @@ namespace Sonic.DbHelper
         {
             string SQL = "select * from {3}{0}{4} where {3}{1}{4}=@FieldValue";
 
-            SQL = string.Format(SQL, TableName, FieldName, FieldValue, ls, rs);
+            SQL = string.Format(SQL, TableName, FieldName, FieldValue, leftQuote, rightQuote);
 
             IDbDataParameter[] pars = { db.CreateParameter("@FieldValue", Convert.ToString(FieldValue)) };
 
