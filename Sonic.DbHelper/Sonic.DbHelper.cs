@@ -85,9 +85,7 @@ namespace Sonic.DbHelper
 
                 Open();
 
-                IDataReader reader = cmd.ExecuteReader(CommandBehavior.CloseConnection);
-
-                return reader;
+                return cmd.ExecuteReader(CommandBehavior.CloseConnection);
             }
             catch (Exception ex)
             {
@@ -107,7 +105,7 @@ namespace Sonic.DbHelper
 
         public IDataReader ExecuteReader(string strSql)
         {
-            return ExecuteReader(strSql, (IDbDataParameter[])null);
+            return ExecuteReader(strSql, null);
         }
 
 
@@ -153,12 +151,12 @@ namespace Sonic.DbHelper
 
         public DataSet ExecuteDataSet(String strSql,CommandType cmdType)
         {
-            return ExecuteDataSet(strSql, cmdType, (IDataParameter[])null);
+            return ExecuteDataSet(strSql, cmdType, null);
         }
 
         public DataSet ExecuteDataSet(String strSql)
         {
-            return ExecuteDataSet(strSql, CommandType.Text, (IDataParameter[])null);
+            return ExecuteDataSet(strSql, CommandType.Text, null);
         }
 
 
@@ -207,7 +205,7 @@ namespace Sonic.DbHelper
 
         public int ExecuteNonQuery(string strSql)
         {
-            return ExecuteNonQuery(strSql, (IDataParameter[])null);
+            return ExecuteNonQuery(strSql, null);
         }
 
 
@@ -256,7 +254,7 @@ namespace Sonic.DbHelper
 
         public object ExecuteScalar(string strSql)
         {
-            return ExecuteScalar(strSql, (IDataParameter[])null);
+            return ExecuteScalar(strSql, null);
         }
 
 
@@ -791,7 +789,7 @@ namespace Sonic.DbHelper
         /// <returns></returns>
         public IDbCommand CreateCommand(string strSql)
         {
-            return CreateCommand(strSql, (IDbConnection)null);
+            return CreateCommand(strSql, null);
         }
 
         /// <summary>
@@ -961,8 +959,7 @@ namespace Sonic.DbHelper
         /// <returns></returns>
         public static System.Data.DataTable GetProviderFactoryClasses()
         {
-            System.Data.DataTable table = DbProviderFactories.GetFactoryClasses();
-            return table;
+            return DbProviderFactories.GetFactoryClasses();
         }
     }
 }
